@@ -5,6 +5,8 @@ using System.Windows.Forms;
         using SHDocVw;                                   // Interop for EXPLORER.EXE
 using System.Reflection;
 
+namespace SafeQUIClient.Dialogs
+{
 /// <summary>
 /// Hosts a page and keeps the native IWebBrowser2, so the code can read the page title and the form
 /// named "returnForm", fit the host form to the page and call page scripts.
@@ -91,6 +93,9 @@ public class MyWebBrowser: System.Windows.Forms.WebBrowser
             // Keep the IWebBrowser2 interface of the ActiveX object for later access to the document.
             axIWebBrowser2 = nativeActiveXObject as IWebBrowser2; 
             DWebBrowserEvents2_Event webBrowserEvents = (DWebBrowserEvents2_Event)axIWebBrowser2;           
+            webBrowserEvents.WindowClosing += OnWindowClosing;
+            webBrowserEvents.DocumentComplete += OnDocumentComplete;
+            webBrowserEvents.TitleChange += OnTitleChange;
         }
         
          
@@ -251,4 +256,5 @@ public class MyWebBrowser: System.Windows.Forms.WebBrowser
     }
 
 
+}
 }

@@ -168,7 +168,7 @@ namespace SafeQUIClient
             
             private string GetPipeName()
             {
-	            var security = (NTAccount)WindowsIdentity.GetCurrent().User.Translate(typeof(NTAccount));
+	            var security = new NTAccount(WindowsIdentity.GetCurrent().Name);
 	            Console.WriteLine("Account: " + security);
 	            string user = security.Value.Remove(0, security.Value.IndexOf('\\') + 1);
 	            Console.WriteLine("User Name: " + user);

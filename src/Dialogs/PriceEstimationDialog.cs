@@ -185,7 +185,7 @@ namespace SafeQUIClient.Dialogs
             // printBW
             // 
             printBW.DialogResult = DialogResult.OK;
-            printBW.Location = new Point(0, 0);
+            printBW.Location = new Point(247, 60);
             printBW.Name = "printBW";
             printBW.Size = new Size(75, 23);
             printBW.TabIndex = 2;
@@ -194,7 +194,7 @@ namespace SafeQUIClient.Dialogs
             // cancel
             // 
             cancel.DialogResult = DialogResult.Cancel;
-            cancel.Location = new Point(0, 0);
+            cancel.Location = new Point(409, 60);
             cancel.Name = "cancel";
             cancel.Size = new Size(75, 23);
             cancel.TabIndex = 3;
@@ -204,7 +204,7 @@ namespace SafeQUIClient.Dialogs
             // 
             printColor.DialogResult = DialogResult.Retry;
             printColor.ForeColor = Color.Red;
-            printColor.Location = new Point(0, 0);
+            printColor.Location = new Point(328, 60);
             printColor.Name = "printColor";
             printColor.Size = new Size(75, 23);
             printColor.TabIndex = 4;
@@ -213,11 +213,11 @@ namespace SafeQUIClient.Dialogs
             // listView
             // 
             listView.HeaderStyle = ColumnHeaderStyle.Nonclickable;
-            listView.Location = new Point(0, 0);
+            listView.Location = new Point(12, 120);
             listView.Name = "listView";
             listView.OwnerDraw = true;
             listView.Scrollable = false;
-            listView.Size = new Size(121, 97);
+            listView.Size = new Size(476, 97);
             listView.TabIndex = 6;
             listView.UseCompatibleStateImageBehavior = false;
             listView.View = View.Details;
@@ -226,51 +226,51 @@ namespace SafeQUIClient.Dialogs
             // 
             // jobTitle
             // 
-            jobTitle.Location = new Point(0, 0);
+            jobTitle.Location = new Point(12, 32);
             jobTitle.Name = "jobTitle";
-            jobTitle.Size = new Size(100, 23);
+            jobTitle.Size = new Size(476, 20);
             jobTitle.TabIndex = 5;
             // 
             // colorPagesInfo
             // 
-            colorPagesInfo.Location = new Point(0, 0);
+            colorPagesInfo.Location = new Point(12, 54);
             colorPagesInfo.Name = "colorPagesInfo";
-            colorPagesInfo.Size = new Size(100, 23);
+            colorPagesInfo.Size = new Size(476, 20);
             colorPagesInfo.TabIndex = 4;
             // 
             // monoPagesInfo
             // 
-            monoPagesInfo.Location = new Point(0, 0);
+            monoPagesInfo.Location = new Point(12, 76);
             monoPagesInfo.Name = "monoPagesInfo";
-            monoPagesInfo.Size = new Size(100, 23);
+            monoPagesInfo.Size = new Size(476, 20);
             monoPagesInfo.TabIndex = 3;
             // 
             // calculatedCost
             // 
-            calculatedCost.Location = new Point(0, 0);
+            calculatedCost.Location = new Point(12, 98);
             calculatedCost.Name = "calculatedCost";
-            calculatedCost.Size = new Size(100, 23);
+            calculatedCost.Size = new Size(476, 20);
             calculatedCost.TabIndex = 2;
             // 
             // jobInfo
             // 
-            jobInfo.Location = new Point(0, 0);
+            jobInfo.Location = new Point(12, 10);
             jobInfo.Name = "jobInfo";
-            jobInfo.Size = new Size(100, 23);
+            jobInfo.Size = new Size(476, 20);
             jobInfo.TabIndex = 1;
             // 
             // notice1
             // 
-            notice1.Location = new Point(0, 0);
+            notice1.Location = new Point(12, 6);
             notice1.Name = "notice1";
-            notice1.Size = new Size(100, 23);
+            notice1.Size = new Size(476, 20);
             notice1.TabIndex = 0;
             // 
             // notice2
             // 
-            notice2.Location = new Point(0, 0);
+            notice2.Location = new Point(12, 28);
             notice2.Name = "notice2";
-            notice2.Size = new Size(100, 23);
+            notice2.Size = new Size(476, 20);
             notice2.TabIndex = 1;
             // 
             // panel
@@ -280,16 +280,17 @@ namespace SafeQUIClient.Dialogs
             panel.Controls.Add(printBW);
             panel.Controls.Add(cancel);
             panel.Controls.Add(printColor);
-            panel.Location = new Point(0, 0);
+            panel.Dock = DockStyle.Bottom;
+            panel.Location = new Point(0, 161);
             panel.Name = "panel";
-            panel.Size = new Size(200, 100);
+            panel.Size = new Size(500, 100);
             panel.TabIndex = 0;
             // 
             // PriceEstimationDialog
             // 
             AutoScaleDimensions = new SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
-            ClientSize = new Size(284, 261);
+            ClientSize = new Size(500, 261);
             Controls.Add(panel);
             Controls.Add(jobInfo);
             Controls.Add(calculatedCost);

@@ -271,7 +271,7 @@ namespace SafeQUIClient.Dialogs
             // okButton
             // 
             okButton.DialogResult = DialogResult.OK;
-            okButton.Location = new System.Drawing.Point(0, 0);
+            okButton.Location = new System.Drawing.Point(116, 229);
             okButton.Name = "okButton";
             okButton.Size = new System.Drawing.Size(75, 23);
             okButton.TabIndex = 4;
@@ -280,7 +280,7 @@ namespace SafeQUIClient.Dialogs
             // cancelButton
             // 
             cancelButton.DialogResult = DialogResult.Cancel;
-            cancelButton.Location = new System.Drawing.Point(0, 0);
+            cancelButton.Location = new System.Drawing.Point(197, 229);
             cancelButton.Name = "cancelButton";
             cancelButton.Size = new System.Drawing.Size(75, 23);
             cancelButton.TabIndex = 3;
@@ -288,26 +288,26 @@ namespace SafeQUIClient.Dialogs
             // 
             // projectTextBox
             // 
-            projectTextBox.Location = new System.Drawing.Point(0, 0);
+            projectTextBox.Location = new System.Drawing.Point(12, 35);
             projectTextBox.Name = "projectTextBox";
-            projectTextBox.Size = new System.Drawing.Size(100, 20);
+            projectTextBox.Size = new System.Drawing.Size(260, 20);
             projectTextBox.TabIndex = 2;
             projectTextBox.TextChanged += projectTextBox_TextChanged;
             // 
             // projectsListBox
             // 
             projectsListBox.FormattingEnabled = true;
-            projectsListBox.Location = new System.Drawing.Point(0, 0);
+            projectsListBox.Location = new System.Drawing.Point(12, 61);
             projectsListBox.Name = "projectsListBox";
-            projectsListBox.Size = new System.Drawing.Size(120, 95);
+            projectsListBox.Size = new System.Drawing.Size(260, 160);
             projectsListBox.TabIndex = 1;
             projectsListBox.SelectedValueChanged += projectsListBox_SelectedValueChanged;
             // 
             // label1
             // 
-            label1.Location = new System.Drawing.Point(0, 0);
+            label1.Location = new System.Drawing.Point(12, 9);
             label1.Name = "label1";
-            label1.Size = new System.Drawing.Size(100, 23);
+            label1.Size = new System.Drawing.Size(260, 23);
             label1.TabIndex = 0;
             // 
             // ProjectsDialog
