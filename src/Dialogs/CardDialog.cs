@@ -64,7 +64,7 @@ namespace SafeQUIClient.Dialogs
             cardTextBox.Location = new Point(12, 92);
             cardTextBox.Name = "cardTextBox";
             cardTextBox.PasswordChar = '*';
-            cardTextBox.Size = new Size(266, 20);
+            cardTextBox.Size = new Size(246, 20);
             cardTextBox.TabIndex = 0;
             // 
             // okButton, cancelButton

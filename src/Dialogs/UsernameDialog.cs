@@ -84,7 +84,7 @@ namespace SafeQUIClient.Dialogs
             codeTextBox.Location = new Point(88, 124);
             codeTextBox.Name = "codeTextBox";
             codeTextBox.PasswordChar = '*';
-            codeTextBox.Size = new Size(190, 20);
+            codeTextBox.Size = new Size(170, 20);
             codeTextBox.TabIndex = 0;
             // 
             // okButton, cancelButton
