@@ -5,9 +5,7 @@ namespace SafeQUIClient.NamedPipes.Server
 {
     public enum PipeDirection
     {
-        In = 1,
-        Out = 2,
-        Duplex = 3
+        Duplex = System.IO.Pipes.PipeDirection.InOut
     }
 
     [Flags]
