@@ -104,11 +104,12 @@ namespace SafeQUIClient.Tests
         public void NoProjectEntryIsPreselectedForProjectZero()
         {
             string shown = null;
+            // An entry after ProjectID leaves the preselection as it is.
             var reply = Request("SSLAuthenticationProjects", d =>
             {
                 shown = Find<TextBox>(d, "projectTextBox").Text + "|" + ((SafeQUIClient.Dialogs.ProjectsDialog.Project)Find<ListBox>(d, "projectsListBox").SelectedItem).Text;
                 Press(d, "OK");
-            }, "project1=7#Sales#S01", "ProjectID=0", "NoProjectOption=1");
+            }, "project1=7#Sales#S01", "ProjectID=0", "project2=9#Research#R02", "NoProjectOption=1");
             Assert.Equal("|No project", shown);
             Assert.Equal("0", reply.MessageContents["projectId"]);
         }

@@ -14,7 +14,7 @@ namespace SafeQUIClient.CommandHandlers
         protected override Command CreateCommand(Dictionary<string, string> parameters)
         {
             Dictionary<int, string> projects = new Dictionary<int, string>();
-            // Holds the last id seen, whether it came from a project entry or from ProjectID.
+            // The preselected project, from ProjectID.
             int projectId = 0;
             // Used when NoProjectOption is absent.
             int noProjectOption = 1;
@@ -25,11 +25,11 @@ namespace SafeQUIClient.CommandHandlers
                 {
                     string[] data = parameters[key].Split('#');
 
-                    projectId = int.Parse(data[0]);
+                    int id = int.Parse(data[0]);
 
                     // A repeated id keeps the first entry seen.
-                    if (!projects.ContainsKey(projectId))
-                        projects.Add(projectId, string.Format("{0} ({1})", data[1], data[2]));
+                    if (!projects.ContainsKey(id))
+                        projects.Add(id, string.Format("{0} ({1})", data[1], data[2]));
                 }
 
                 if (key.StartsWith("ProjectID"))
