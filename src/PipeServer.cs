@@ -32,6 +32,7 @@ namespace SafeQUIClient
                 catch (ApplicationException ex)
                 {
                     Console.WriteLine(ex.ToString());
+                    throw;
                 }
                 // The wait begins here, so a client can connect as soon as this returns.
                 return stream.BeginWaitForConnection();
@@ -154,6 +155,7 @@ namespace SafeQUIClient
                         IAsyncResult newResult = OpenPipeStream(ref newStream);
                         ReceiveAndReply(pipeStream);
                         pipeStream.EndWaitForConnection(result);
+                        pipeStream.Close();
                         pipeStream = newStream;
                         result = newResult;
                     }

@@ -1,5 +1,9 @@
 using System;
+using System.IO.Pipes;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
+using SafeQUIClient.NamedPipes;
 using Xunit;
 
 namespace SafeQUIClient.Tests
@@ -23,6 +27,18 @@ namespace SafeQUIClient.Tests
 
             Assert.StartsWith("Error\nerrorType=System.ApplicationException\nerrorMessage=", Client.Send("SaveProperty", "name=pin"));
             Assert.StartsWith("Error\nerrorType=System.Collections.Generic.KeyNotFoundException\n", Client.Send("NoSuchCommand"));
+
+            // The server ends each connection once it has replied.
+            using (var pipe = new NamedPipeClientStream(".", "safeq_" + Environment.UserName, PipeDirection.InOut))
+            {
+                pipe.Connect(10000);
+                byte[] request = Encoding.Unicode.GetBytes("ReadProperty\0Request\0name\0pin");
+                MessageFrame.Write(pipe, request, 0, request.Length);
+                MessageFrame.Read(pipe);
+                var next = Task.Run(() => pipe.ReadByte());
+                Assert.True(next.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal(-1, next.Result);
+            }
 
             var stop = EventWaitHandle.OpenExisting(@"Global\safeQClientWindowsStopEvent");
             stop.Set();

@@ -61,6 +61,11 @@ namespace SafeQUIClient.NamedPipes.Server
             stream.Dispose();
         }
 
+        public void Close()
+        {
+            stream.Dispose();
+        }
+
         public int Read(byte[] buffer, int offset, int count)
         {
             // A connected client may be read before its wait is ended.
