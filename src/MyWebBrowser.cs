@@ -207,7 +207,7 @@ public class MyWebBrowser: System.Windows.Forms.WebBrowser
     	  
     	  if (!windowSizeSet) return;
     	  
-    	  parent.ClientSize = windowSize;
+    	  if (parent != null) parent.ClientSize = windowSize;
     	  this.ClientSize = windowSize;
 
 }
