@@ -8,9 +8,8 @@ namespace SafeQUIClient
     {
         public static bool IsTextBoxEmpty(ErrorProvider errorProvider, Control control)
         {
-            // Clear removes errors from every control on this provider, so only the control
-            // checked last shows one.
-            errorProvider.Clear();
+            // Only this control's error is cleared, so other fields keep theirs.
+            errorProvider.SetError(control, "");
             if (string.IsNullOrEmpty(control.Text))
             {
                 errorProvider.SetError(control, Resource.ResourceManager.GetString("EmptyField"));
