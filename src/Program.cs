@@ -47,7 +47,10 @@ namespace SafeQUIClient
         
         	// When the window's thread already owns the foreground, there is nothing to attach.
         	if (windowThreadId == foregroundThreadId)
+            {
+                SetForegroundWindow(windowHandle);
                 return;
+            }
         	
         	AttachThreadInput(foregroundThreadId, windowThreadId, 1);
             SetForegroundWindow(windowHandle);
