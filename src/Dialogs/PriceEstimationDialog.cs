@@ -72,6 +72,8 @@ namespace SafeQUIClient.Dialogs
              Pen LightPen = new Pen(SystemBrushes.ControlLightLight);
              e.Graphics.DrawLine(LightPen, rect.Left, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
              e.Graphics.DrawLine(LightPen, rect.Right, rect.Top, rect.Right, rect.Bottom - 1);
+             DarkPen.Dispose();
+             LightPen.Dispose();
         }
 
         private void OnShow(object sender, EventArgs e)
