@@ -139,7 +139,7 @@ namespace SafeQUIClient.Commands
 
                     Program.MySetForegroundWindow(browserWindow.Handle);
                     // Blocks this thread until the dialog closes.
-                    DialogResult dialogResult = browserWindow.ShowDialog();
+                    browserWindow.ShowDialog();
                 }
                 else
                     Console.WriteLine("Navigation cancelled due to server request");

@@ -1,6 +1,5 @@
 using SafeQUIClient.Dialogs;
 using System.Collections.Generic;
-using System.Windows.Forms;
 
 namespace SafeQUIClient.Commands
 {
@@ -33,7 +32,7 @@ namespace SafeQUIClient.Commands
         {
             using (GenericDialog dialogForm = new GenericDialog(title, body, buttons, buttonDefault))
             {
-                DialogResult resultButton = dialogForm.ShowDialog();
+                dialogForm.ShowDialog();
 
                 // The outcome comes from the button number the dialog reports, not from its
                 // DialogResult. Numbers 1 to 3 map to B1 to B3.
