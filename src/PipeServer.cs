@@ -45,7 +45,7 @@ namespace SafeQUIClient
                 handleStopEvent = CreateGlobalEvent("safeQClientWindowsStopEvent");
             }
 
-            private EventWaitHandle CreateGlobalEvent(string paramName)
+            private EventWaitHandle CreateGlobalEvent(string eventName)
             {
                 EventWaitHandle returnedHandle = null;
                 // Everyone may only wait on the event. Administrators get full control, so only
@@ -89,7 +89,7 @@ namespace SafeQUIClient
                 for (int i = 0; i < maxEventCreationAttempts; i++)
                 {
 	                string globalPrefix = @"Global\";
-	                string fullEventName = globalPrefix + paramName;
+	                string fullEventName = globalPrefix + eventName;
                     bool createdNew = false;
                     bool accessProblem = false;
                     try

@@ -77,8 +77,7 @@ namespace SafeQUIClient.Commands
             // The placeholder is replaced with the first two letters of the UI culture name;
             // "de-DE" gives "de".
             string url = link.Replace("%%%lang%%%", Thread.CurrentThread.CurrentUICulture.ToString().Substring(0, 2));
-            WebTimer.WebWorkItem
-            workItem;
+            WebTimer.WebWorkItem workItem;
             workItem.Timeout = timeout;
             workItem.URL = url;
             workItem.WindowWidth = windowWidth;
@@ -104,10 +103,10 @@ namespace SafeQUIClient.Commands
         } 
 
         [STAThread]
-        static void WebBrowserDialogThread(Object Object)
+        static void WebBrowserDialogThread(Object threadParam)
         {
             WebDialog browserWindow = new WebDialog();
-            WebBrowserDialogThreadParam param = Object as WebBrowserDialogThreadParam;
+            WebBrowserDialogThreadParam param = threadParam as WebBrowserDialogThreadParam;
 
             // Zero width or height keeps the designer size of 370x550.
             browserWindow.SetSize(param.WindowWidth, param.WindowHeight);
