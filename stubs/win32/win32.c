@@ -14,7 +14,10 @@
 #define LOAD_LIBRARY_AS_DATAFILE 2
 #define RT_STRING 6
 
-struct module { long size; unsigned char *data; };
+struct module { long size; unsigned char *data; char *name; struct module *next; };
+
+/* Like Windows, a file already mapped is not read again: its handle is handed back. */
+static struct module *loaded;
 
 int SetForegroundWindow(void *hwnd) { return hwnd != NULL; }
 
@@ -36,6 +39,8 @@ int SetProcessWorkingSetSize(void *process, int minimum, int maximum) { return 1
 void *LoadLibraryEx(const char *fileName, void *file, unsigned flags)
 {
     if (!(flags & LOAD_LIBRARY_AS_DATAFILE) || !fileName) return NULL;
+    for (struct module *m = loaded; m; m = m->next)
+        if (strcmp(m->name, fileName) == 0) return m;
     FILE *f = fopen(fileName, "rb");
     if (!f) return NULL;
     struct module *m = calloc(1, sizeof *m);
@@ -45,6 +50,7 @@ void *LoadLibraryEx(const char *fileName, void *file, unsigned flags)
     m->data = malloc(m->size > 0 ? m->size : 1);
     if (fread(m->data, 1, m->size, f) != (size_t)m->size) { free(m->data); free(m); m = NULL; }
     fclose(f);
+    if (m) { m->name = strdup(fileName); m->next = loaded; loaded = m; }
     return m;
 }
 
